@@ -101,7 +101,7 @@ namespace UnityEngine
 
     public class HideInInspector : Attribute { }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began }
 
     public struct Touch
     {
@@ -109,14 +109,13 @@ namespace UnityEngine
         public TouchPhase phase;
     }
 
-    // The host sets the touches of each frame.
+    // Set by the host for each frame.
     public static class Input
     {
         public static Touch[] touches = new Touch[0];
         public static int touchCount => touches.Length;
     }
 
-    // Kept in memory for the run.
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, string> values = new Dictionary<string, string>();
