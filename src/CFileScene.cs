@@ -216,7 +216,9 @@ public class CFileScene : MonoBehaviour
                 fm.transform.GetChild(4).gameObject.SetActive(true);
                 fm.transform.GetChild(5).gameObject.SetActive(true);
                 fm.transform.GetChild(6).gameObject.SetActive(true);
+                fm.transform.GetChild(8).gameObject.SetActive(true);
                 fm.transform.GetChild(3).gameObject.SetActive(true);
+                fm.transform.GetChild(9).gameObject.SetActive(false);
                 SceneManager.UnloadSceneAsync("cfile");
             });
 

@@ -62,7 +62,7 @@ public class JobTests
         Assert.StartsWith("1/0 [old]\n", Host.act("tap " + row));
     }
 
-    [Theory, InlineData(false)]
+    [Theory, InlineData(false), InlineData(true)]
     public void loadGivesTheFaceAndTheMainControlsBack(bool byAdd)
     {
         openWithRow(byAdd);
