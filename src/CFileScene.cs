@@ -187,8 +187,6 @@ public class CFileScene : MonoBehaviour
         PlayerPrefs.SetString("guid", guid);
         fm.saveFile();
 
-        FileModel data = FileManager.getFileList();
-
         FileBean copy = GameObject.Instantiate(dic["default"].gameObject, dic["default"].transform.parent, false).GetComponent<FileBean>();
         copy.transform.GetChild(0).GetComponent<Text>().text = title;
         copy.transform.GetChild(1).GetComponent<Text>().text = time;
